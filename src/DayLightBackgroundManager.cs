@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class DayLightBackgroundManager : MonoBehaviour
+{
+    [SerializeField] public Transform dayBackground;
+    [SerializeField] public Transform nightBackground;
+}

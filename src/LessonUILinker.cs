@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class LessonUILinker : MonoBehaviour
+{
+    [SerializeField] public Canvas lessonUI;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+//Marks a lesson animation that plays at night
+public class NightSceneTrigger : MonoBehaviour
+{
+}
