@@ -258,11 +258,11 @@ public class ExampleScene
             case "hide":
             case "show":
                 var group = words[1] == "chapters" ? loadTheme.chaptersGroupContainer : words[1] == "lessons" ? loadTheme.lessonsGroupContainer : words[1] == "view" ? loadTheme.lessonViewGroupContainer : null;
-                var label = group != null ? group.GetComponentInChildren<GroupMinimizeCont>() : null;
                 if (group == null)
                 {
                     return false;
                 }
+                var label = group.GetComponentInChildren<GroupMinimizeCont>();
                 if (label != null)
                 {
                     (words[0] == "hide" ? label.minimizeButton : label.maximizeButton).GetComponent<Button>().Click();
@@ -309,11 +309,11 @@ public class ExampleScene
             var tmpText = item.GetComponent<TextMeshProUGUI>();
             var text = item.GetComponent<Text>();
             var button = item.GetComponent<Button>();
-            var options = item.GetComponent<TMP_Dropdown>();
+            var dropdown = item.GetComponent<TMP_Dropdown>();
             screen.Append(' ', depth * 2).Append(item.gameObject.name);
-            if (options != null)
+            if (dropdown != null)
             {
-                screen.Append(" " + string.Join(" ", options.options.Select((o, i) => i == options.value ? $"[{o.text}]" : o.text)));
+                screen.Append(" " + string.Join(" ", dropdown.options.Select((o, i) => i == dropdown.value ? $"[{o.text}]" : o.text)));
             }
             screen.Append(tmpText != null ? $" \"{tmpText.text}\"" : text != null ? $" \"{text.text}\"" : "");
             screen.AppendLine(button == null ? "" : button.interactable ? " [click]" : " [locked]");
