@@ -262,6 +262,7 @@ public class LoadTheme : MonoBehaviour
 
         DestroyChildren(lessonsContainer);
         DestroyChildren(lessonViewContainer);
+        DestroyChildren(lessonsNumberContainer);
         if (animationContainer != null)
         {
             DestroyChildren(animationContainer.transform);

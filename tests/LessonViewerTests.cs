@@ -140,6 +140,7 @@ public class LessonViewerTests
         Assert.Equal(2, directors.Length);
         Assert.All(directors, d => Assert.Equal(PlayState.Paused, d.state));
         Assert.Equal(0, Animations.childCount);
+        Assert.Equal(0, Theme.lessonsNumberContainer.childCount);
     }
 
     [Fact]
