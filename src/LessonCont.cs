@@ -21,7 +21,7 @@ public class LessonCont : MonoBehaviour
 
             setAllLessonContActiveStates();
             active = true;
-            setActvieState();
+            setActiveState();
         }
     }
 
@@ -31,11 +31,11 @@ public class LessonCont : MonoBehaviour
         foreach (var lessonCont in gameObject.transform.parent.GetComponentsInChildren<LessonCont>())
         {
             lessonCont.active = false;
-            lessonCont.setActvieState();
+            lessonCont.setActiveState();
         }
     }
     
-    private void setActvieState()
+    private void setActiveState()
     {
         if (selectButton != null && selectedButton != null)
         {
