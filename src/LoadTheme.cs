@@ -80,7 +80,7 @@ public class LoadTheme : MonoBehaviour
         defaultCameraOrthographicSize = mainLogic.defaultCameraOrthographicSize;
 
         //Init default canvas setting
-        InitMainUICanvasCanvas();
+        InitMainUICanvas();
 
         InitEduThemeDropDown();
 
@@ -88,7 +88,7 @@ public class LoadTheme : MonoBehaviour
         InitThemeContent();
     }
 
-    private void InitMainUICanvasCanvas()
+    private void InitMainUICanvas()
     {
         if (_mainCanvas != null)
         {
