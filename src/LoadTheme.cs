@@ -189,10 +189,10 @@ public class LoadTheme : MonoBehaviour
                 textObject.text = text;
             }
 
-            var anim = newSublabel.GetComponent<GroupMinimizeCont>();
-            if(anim != null)
+            var groupMinimizeCont = newSublabel.GetComponent<GroupMinimizeCont>();
+            if(groupMinimizeCont != null)
             {
-                anim.minimizeParent = hideTarget;
+                groupMinimizeCont.minimizeParent = hideTarget;
             }
         }
 
@@ -201,15 +201,15 @@ public class LoadTheme : MonoBehaviour
 
     private void CloneChapter(EduChapter chapter)
     {
-        var _chapterCopy = Instantiate(chapterLabelSample.gameObject);
-        _chapterCopy.transform.SetParent(chaptersContainer, false);
+        var chapterCopy = Instantiate(chapterLabelSample.gameObject);
+        chapterCopy.transform.SetParent(chaptersContainer, false);
 
-        var textObject = _chapterCopy.GetComponentInChildren<TextMeshProUGUI>();
+        var textObject = chapterCopy.GetComponentInChildren<TextMeshProUGUI>();
         if (textObject != null)
         {
             textObject.text = chapter.chapterName;
         }
-        var chapterCont = _chapterCopy.GetComponent<ChapterCont>();
+        var chapterCont = chapterCopy.GetComponent<ChapterCont>();
         if (chapterCont != null)
         {
             chapterCont.chapterCont = chapter;
@@ -217,7 +217,7 @@ public class LoadTheme : MonoBehaviour
 
         if (chapter != null && chapter.lessons.Length > 0)
         {
-            _chapterCopy.GetComponent<Button>().interactable = true;
+            chapterCopy.GetComponent<Button>().interactable = true;
         }
     }
 
@@ -301,10 +301,10 @@ public class LoadTheme : MonoBehaviour
 
                 _lessonLabelGroup = AddSublabel(lessonViewGroupContainer, lessonViewHideTarget, labelName);
 
-                var _lessonCopy = Instantiate(lessonViewSample.gameObject);
-                _lessonCopy.transform.SetParent(lessonViewContainer, false);
+                var lessonCopy = Instantiate(lessonViewSample.gameObject);
+                lessonCopy.transform.SetParent(lessonViewContainer, false);
 
-                LessonView lessonView = _lessonCopy.GetComponent<LessonView>();
+                LessonView lessonView = lessonCopy.GetComponent<LessonView>();
                 var lessonImage = Instantiate(lesson.lessonImage);
 
                 var lessonCont = lessonImage.GetComponent<LessonCont>();
@@ -516,10 +516,10 @@ public class LoadTheme : MonoBehaviour
 
     private void CloneLessonSmallView(EduLesson lesson)
     {
-        var _lessonCopy = Instantiate(lesson.lessonImage);
-        _lessonCopy.transform.SetParent(lessonsContainer, false);
+        var lessonCopy = Instantiate(lesson.lessonImage);
+        lessonCopy.transform.SetParent(lessonsContainer, false);
 
-        var lessonCont = _lessonCopy.GetComponent<LessonCont>();
+        var lessonCont = lessonCopy.GetComponent<LessonCont>();
         lessonCont.lessonCont = lesson;
         lessonCont.Init(this);
     }
