@@ -14,13 +14,9 @@ public class LessonCameraPos : MonoBehaviour
     {
         if (lessonCamera != null)
         {
-            Vector3 cameraPos = lessonCamera.transform.position;
-            Quaternion cameraRot = lessonCamera.transform.rotation;
-            float orthoSize = lessonCamera.orthographicSize;
-
-            lessonCameraPosition = cameraPos;
-            lessonCameraRotation = cameraRot;
-            lessonCameraOrthoSize = orthoSize;
+            lessonCameraPosition = lessonCamera.transform.position;
+            lessonCameraRotation = lessonCamera.transform.rotation;
+            lessonCameraOrthoSize = lessonCamera.orthographicSize;
             useCamera = true;
         }
     }
