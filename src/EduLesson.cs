@@ -4,8 +4,8 @@ using UnityEngine;
 [System.Serializable, CreateAssetMenu(fileName = "EduLesson", menuName = "Education/EduLesson", order = 1)]
 public class EduLesson : ScriptableObject
 {
-    [TextAreaAttribute(3, 10)] public string lessonName;
+    [TextArea(3, 10)] public string lessonName;
     [SerializeField] public GameObject lessonImage;
-    [TextAreaAttribute(3, 10)] public string lessonText;
+    [TextArea(3, 10)] public string lessonText;
     [SerializeField] public List<GameObject> AnimationPrefabs = new List<GameObject>();
 }
